@@ -70,14 +70,16 @@ namespace Marshal.Repository.Ctrl
         }
 
         /// <summary>
-        /// Updating a license does not rebuild the tree, so the shown name, date and state stay as
-        /// they were until the tree is rebuilt.
+        /// The tree is rebuilt and the model list refreshed, since the license's name, date, state
+        /// and seats may have changed.
         /// </summary>
         public void UpdateLicense(string licenseGuid, string serviceName, DateTime expiryDate, string key, int seats)
         {
             if (this._engine != null)
             {
                 this._engine.UpdateLicense(licenseGuid, serviceName, expiryDate, key, seats);
+                this._licenseTreeView_Init();
+                this._modelListView_Refresh();
             }
         }
 
@@ -105,7 +107,7 @@ namespace Marshal.Repository.Ctrl
         /// </summary>
         public void DeleteMarshalStructure(string fileName)
         {
-            if (System.Windows.Forms.MessageBox.Show("Are you sure that you want to permamently delete \"" + fileName + "\" from the repository?", "Confirm Delete", System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK)
+            if (this._engine != null && System.Windows.Forms.MessageBox.Show("Are you sure that you want to permamently delete \"" + fileName + "\" from the repository?", "Confirm Delete", System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK)
             {
                 try
                 {
@@ -586,8 +588,8 @@ namespace Marshal.Repository.Ctrl
                                     tn.ExpandAll();
                                     break;
                                 case "collapse all":
-                                    // Passing false collapses only this node. Child nodes keep
-                                    // their expanded state.
+                                    // Passing false does not ignore the children: they collapse
+                                    // too.
                                     tn.Collapse(false);
                                     break;
                             }
