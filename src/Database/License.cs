@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 
 namespace Marshal.Repository.Database
 {
@@ -27,7 +26,6 @@ namespace Marshal.Repository.Database
         /// <summary>
         /// The expiry date has passed, less than the grace period ago.
         /// </summary>
-        [XmlIgnore]
         public bool IsInGracePeriod
         {
             get { return DateTime.Now > this.ExpiryDate && DateTime.Now - this.ExpiryDate < GracePeriod; }
@@ -36,7 +34,6 @@ namespace Marshal.Repository.Database
         /// <summary>
         /// The expiry date has not passed, or the license is in its grace period.
         /// </summary>
-        [XmlIgnore]
         public bool IsValid
         {
             get { return DateTime.Now <= this.ExpiryDate || this.IsInGracePeriod; }
