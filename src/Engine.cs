@@ -30,7 +30,12 @@ namespace Marshal.Repository
         /// </summary>
         public static string MarshalStructuresPath()
         {
-            return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(RepositoryFilePath())), "MarshalStructures");
+            return Path.Combine(RepositoryFolder(), "MarshalStructures");
+        }
+
+        private static string RepositoryFolder()
+        {
+            return Path.GetDirectoryName(Path.GetFullPath(RepositoryFilePath()));
         }
 
         /// <summary>
@@ -53,7 +58,7 @@ namespace Marshal.Repository
 
         private void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(RepositoryFilePath())));
+            Directory.CreateDirectory(RepositoryFolder());
             using (FileStream stream = File.Create(RepositoryFilePath()))
             {
                 new XmlSerializer(typeof(XMLRepository)).Serialize(stream, this.XMLRepository);
