@@ -135,9 +135,9 @@ namespace Marshal.Repository.Ctrl
                 {
                     ListViewItem lvi = new ListViewItem(model.File);
                     lvi.Tag = model;
-                    int licentedExpired = 0;
-                    int licentedExpiredWarning = 0;
-                    int licenced = 0;
+                    int licensedExpired = 0;
+                    int licensedExpiredWarning = 0;
+                    int licensed = 0;
                     // Licenses are counted per model with the flag passed as true; each license
                     // lands in exactly one bucket, and grace period is tested before validity so a
                     // license in its grace period is never counted as valid.
@@ -145,15 +145,15 @@ namespace Marshal.Repository.Ctrl
                     {
                         if (license.IsInGracePeriod)
                         {
-                            licentedExpiredWarning += 1;
+                            licensedExpiredWarning += 1;
                         }
                         else if (license.IsValid)
                         {
-                            licenced += 1;
+                            licensed += 1;
                         }
                         else
                         {
-                            licentedExpired += 1;
+                            licensedExpired += 1;
                         }
                         
                     }
@@ -161,15 +161,15 @@ namespace Marshal.Repository.Ctrl
                     // The icon shows the best state present: any valid license wins over a
                     // grace-period one, which wins over an expired one. A model with no licenses
                     // at all gets the plain document icon.
-                    if (licenced > 0)
+                    if (licensed > 0)
                     {
                         lvi.ImageKey = "marshal_document_ok.png";
                     }
-                    else if (licentedExpiredWarning > 0)
+                    else if (licensedExpiredWarning > 0)
                     {
                         lvi.ImageKey = "marshal_document_warning.png";
                     }
-                    else if (licentedExpired > 0)
+                    else if (licensedExpired > 0)
                     {
                         lvi.ImageKey = "marshal_document_error.png";
                     }
@@ -177,24 +177,24 @@ namespace Marshal.Repository.Ctrl
                     {
                         lvi.ImageKey = "marshal_document.png";
                     }
-                    if (licenced > 0)
+                    if (licensed > 0)
                     {
                         // The tooltip is built from sentence fragments. For example, 2 valid and 1
                         // expired license give "The model uses 2 valid licenses and the model uses
                         // 1 expired license." and then the description.
-                        lvi.ToolTipText = "The model uses " + licenced + " valid license" + (licenced > 1 ? "s" : "");
+                        lvi.ToolTipText = "The model uses " + licensed + " valid license" + (licensed > 1 ? "s" : "");
                     }
 
-                    if (licentedExpiredWarning > 0)
+                    if (licensedExpiredWarning > 0)
                     {
                         // The first fragment starts with a capital "T"; later fragments join with
                         // " and t", so this check depends on the tooltip having been reset to
                         // empty above.
-                        lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licentedExpiredWarning + " expired license" + (licentedExpiredWarning > 1 ? "s" : "") + " that run within the grace period";
+                        lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licensedExpiredWarning + " expired license" + (licensedExpiredWarning > 1 ? "s" : "") + " that run within the grace period";
                     }
-                    if (licentedExpired > 0)
+                    if (licensedExpired > 0)
                     {
-                        lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licentedExpired + " expired license" + (licentedExpired > 1 ? "s" : "");
+                        lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licensedExpired + " expired license" + (licensedExpired > 1 ? "s" : "");
                     }
                     // The description is always appended, even when empty. It is separated by a
                     // full stop and a blank line only when a license fragment came first.
@@ -220,34 +220,34 @@ namespace Marshal.Repository.Ctrl
                     MarshalStructure model = this._engine.XMLRepository.FindMarshalStructure(lvi.Text);
                     if (model != null)
                     {
-                        int licentedExpired = 0;
-                        int licentedExpiredWarning = 0;
-                        int licenced = 0;
+                        int licensedExpired = 0;
+                        int licensedExpiredWarning = 0;
+                        int licensed = 0;
                         foreach (License license in this._engine.XMLRepository.FindMarshalStructureLicenses(model, true))
                         {
                             if (license.IsInGracePeriod)
                             {
-                                licentedExpiredWarning += 1;
+                                licensedExpiredWarning += 1;
                             }
                             else if (license.IsValid)
                             {
-                                licenced += 1;
+                                licensed += 1;
                             }
                             else
                             {
-                                licentedExpired += 1;
+                                licensedExpired += 1;
                             }
                         }
                         lvi.ToolTipText = "";
-                        if (licenced > 0)
+                        if (licensed > 0)
                         {
                             lvi.ImageKey = "marshal_document_ok.png";
                         }
-                        else if (licentedExpiredWarning > 0)
+                        else if (licensedExpiredWarning > 0)
                         {
                             lvi.ImageKey = "marshal_document_warning.png";
                         }
-                        else if (licentedExpired > 0)
+                        else if (licensedExpired > 0)
                         {
                             lvi.ImageKey = "marshal_document_error.png";
                         }
@@ -255,18 +255,18 @@ namespace Marshal.Repository.Ctrl
                         {
                             lvi.ImageKey = "marshal_document.png";
                         }
-                        if (licenced > 0)
+                        if (licensed > 0)
                         {
-                            lvi.ToolTipText = "The model uses " + licenced + " valid license" + (licenced > 1 ? "s" : "");
+                            lvi.ToolTipText = "The model uses " + licensed + " valid license" + (licensed > 1 ? "s" : "");
                         }
 
-                        if (licentedExpiredWarning > 0)
+                        if (licensedExpiredWarning > 0)
                         {
-                            lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licentedExpiredWarning + " expired license" + (licentedExpiredWarning > 1 ? "s" : "") + " that run within the grace period";
+                            lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licensedExpiredWarning + " expired license" + (licensedExpiredWarning > 1 ? "s" : "") + " that run within the grace period";
                         }
-                        if (licentedExpired > 0)
+                        if (licensedExpired > 0)
                         {
-                            lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licentedExpired + " expired license" + (licentedExpired > 1 ? "s" : "");
+                            lvi.ToolTipText += (string.IsNullOrEmpty(lvi.ToolTipText) ? "T" : " and t") + "he model uses " + licensedExpired + " expired license" + (licensedExpired > 1 ? "s" : "");
                         }
                         // This produces the same text as the matching line in _modelListView_Init,
                         // written in a different form.
