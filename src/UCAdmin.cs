@@ -391,7 +391,7 @@ namespace Marshal.Repository.Ctrl
         {
             System.Windows.Forms.ContextMenu cm = new System.Windows.Forms.ContextMenu();
             int index = 0;
-            if (ReferenceEquals(item, null))
+            if (item == null)
             {
                 MenuItem mi = new MenuItem();
                 mi.Index = index++;
@@ -774,7 +774,7 @@ namespace Marshal.Repository.Ctrl
                     // dragging.
                     tn.Expand();
                 }
-                MarshalStructure model = ((MarshalStructure)e.Data.GetData(typeof(MarshalStructure)));
+                MarshalStructure model = (MarshalStructure)e.Data.GetData(typeof(MarshalStructure));
                 // Copy is allowed only over an empty seat node.
                 if (model != null && tn != null && tn.Tag != null && tn.Tag is LicenseSeat && tn.Nodes.Count == 0)
                 {
@@ -797,7 +797,7 @@ namespace Marshal.Repository.Ctrl
             {
                 System.Drawing.Point p = ((TreeView)sender).PointToClient(new System.Drawing.Point(e.X, e.Y));
                 TreeNode tn = ((TreeView)sender).GetNodeAt(p);
-                MarshalStructure model = ((MarshalStructure)e.Data.GetData(typeof(MarshalStructure)));
+                MarshalStructure model = (MarshalStructure)e.Data.GetData(typeof(MarshalStructure));
                 // The drop is checked again with the extra rule that the seat's parent is a
                 // license, because DragOver does not check that.
                 if (model != null && tn != null && tn.Tag != null && tn.Tag is LicenseSeat && tn.Nodes.Count == 0 && tn.Parent != null && tn.Parent.Tag != null && tn.Parent.Tag is License)
@@ -825,7 +825,7 @@ namespace Marshal.Repository.Ctrl
                     }
                     else
                     {
-                        License license = (tn.Parent.Tag as License);
+                        License license = tn.Parent.Tag as License;
                         try
                         {
                             // The repository is written first. The tree nodes are added only if
